@@ -1,0 +1,14 @@
+namespace FetalDevelopment.Model
+{
+    public enum Height
+    {
+        CM,
+        Inch
+    }
+
+    public enum Weight
+    {
+        Grams,
+        Pounds
+    }
+}
