@@ -5,8 +5,6 @@ using System.IO;
 using System.IO.IsolatedStorage;
 using System.Xml.Serialization;
 
-using TK = Microsoft.Phone.Controls;
-using System.Windows.Controls;
 
 #endregion
 
