@@ -26,7 +26,7 @@ namespace FetalDevelopment.Manager
                     Date = item.Date,
                     FetusHeight = ConfigManager.Find().HeightUnit== Height.Inch ? item.FetusHeight.ToUSLength() : item.FetusHeight,
                     FetusWeight = ConfigManager.Find().WeightUnit == Weight.Pounds ? item.FetusWeight.ToUSWeight() : item.FetusWeight,
-                    Weight = ConfigManager.Find().WeightUnit == Weight.Kilograms ? item.Weight / 1000 : item.Weight.ToUSWeight()
+                    Weight = ConfigManager.Find().WeightUnit == Weight.Grams ? item.Weight / 1000 : item.Weight.ToUSWeight()
                 });
                 var dif = item.Date - ConfigManager.Find().MenstruationDate;
                 var week_days = (int)dif.TotalDays % 7;
