@@ -24,6 +24,14 @@ namespace FetalDevelopment.Tests
                 }
             }
 
+            ForgetCaches();
+        }
+
+        /// <summary>
+        /// Drops what TrackManager and ConfigManager read, as a new start of the app does.
+        /// </summary>
+        public static void ForgetCaches()
+        {
             typeof(TrackManager).GetField("_trackData", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
             typeof(ConfigManager).GetField("_data", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         }

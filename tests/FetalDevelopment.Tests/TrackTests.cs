@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using FetalDevelopment.Manager;
 using FetalDevelopment.Model;
 using Xunit;
@@ -26,6 +27,35 @@ namespace FetalDevelopment.Tests
             Assert.Equal(61500, stored.Weight);
             Assert.Equal(300, stored.FetusWeight);
             Assert.Equal(25.6, stored.FetusHeight);
+        }
+
+        [Fact]
+        public void SavingADateAgainReplacesItsEntryAndTheFileHoldsTheList()
+        {
+            var day = new DateTime(2026, 3, 2);
+
+            TrackManager.Save(new TrackData { Date = day, Weight = 60000 });
+            TrackManager.Save(new TrackData { Date = day.AddDays(1), Weight = 60500 });
+            TrackManager.Save(new TrackData { Date = day, Weight = 61000 });
+
+            var stored = StoreManager.Find<List<TrackData>>(Constants.TRACK_STORE_FILE);
+            Assert.Equal(new[] { 60500.0, 61000.0 }, stored.Select(t => t.Weight));
+            Assert.Equal(new[] { day.AddDays(1), day }, TrackManager.Find().Select(t => t.Date));
+        }
+
+        [Fact]
+        public void FindWithNoFileGivesAnEmptyList()
+        {
+            Assert.Empty(TrackManager.Find());
+        }
+
+        [Fact]
+        public void UsUnitsStoredAsMetricShowBackAsEntered()
+        {
+            // Track.Button_Save_Click stores grams and cm; ShowTrackDataAdd shows them back in the chosen units.
+            Assert.Equal(140, 140.0.ToStdWeightPound().ToUSWeight(), 9);
+            Assert.Equal(10.5, 10.5.ToStdWeightOunc().ToUSWeight(), 9);
+            Assert.Equal(12.25, 12.25.ToStdLength().ToUSLength(), 9);
         }
     }
 }
