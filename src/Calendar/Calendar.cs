@@ -50,7 +50,7 @@ namespace FetalDevelopment.Controls
         private const string HeaderButtonName = "HeaderButton";
 
         private const int Columns = 7;
-        private const int Rows = 5;
+        private const int Rows = 6;
 
         private Grid Root;
         private Button BackButton;
