@@ -79,8 +79,10 @@ namespace FetalDevelopment
 
             if (weeksOfGestation > 0)
             {
-                _menstruationDate = DateTime.Now.AddDays(-7 * weeksOfGestation);
+                _menstruationDate = DateTime.Today.AddDays(-7 * weeksOfGestation);
                 txtDate.Text = _menstruationDate.ToString("D");
+                config.ExpectedDate = _menstruationDate.AddDays(40 * 7);
+                txtExpectedDate.Text = config.ExpectedDate.ToString("D");
             }
             else
             {
