@@ -214,7 +214,9 @@ namespace FetalDevelopment.Controls
 
         private void _initializeRoot()
         {
-            var firstDay = Date.AddDays(-_getOffsetDays(Date.DayOfWeek));
+            var firstDay = new DateTime(Date.Year, Date.Month, 1);
+            this.DisplayDate = firstDay.ToString(@"MMMM yyyy");
+            firstDay = firstDay.AddDays(-_getOffsetDays(firstDay.DayOfWeek));
             calendarViewItems = new List<List<CalendarItem>>();
 
             for (int row = 1; row <= Rows; row++)
@@ -258,6 +260,7 @@ namespace FetalDevelopment.Controls
             {
                 ResetSelected();
                 viewItem.Foreground = this.SelectedDateForeground;
+                viewItem.Background = new SolidColorBrush(Colors.Transparent);
                 viewItem.IsSelected = true;
             }
             else if (date.Month != this.Date.Month)
