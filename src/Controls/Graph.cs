@@ -16,7 +16,7 @@ namespace FetalDevelopment.Controls
     public class Graph : Control
     {
         public static readonly DependencyProperty AxisStrokeProperty = DependencyProperty.Register("AxisStroke", typeof(Brush), typeof(Graph), new PropertyMetadata(null));
-        public static readonly DependencyProperty AxisStrokeThicknessProperty = DependencyProperty.Register("AxisStrokeThickness", typeof(Thickness), typeof(Graph), new PropertyMetadata(null));
+        public static readonly DependencyProperty AxisStrokeThicknessProperty = DependencyProperty.Register("AxisStrokeThickness", typeof(Thickness), typeof(Graph), new PropertyMetadata(new Thickness()));
         public static readonly DependencyProperty PlotAreaStrokeProperty = DependencyProperty.Register("PlotAreaStroke", typeof(Brush), typeof(Graph), new PropertyMetadata(null));
         public static readonly DependencyProperty PlotAreaStroke2Property = DependencyProperty.Register("PlotAreaStroke2", typeof(Brush), typeof(Graph), new PropertyMetadata(null));
 
@@ -68,6 +68,7 @@ namespace FetalDevelopment.Controls
 
             if (ItemsSource != null && ItemsSource is INotifyCollectionChanged)
             {
+                (ItemsSource as INotifyCollectionChanged).CollectionChanged -= Graph_CollectionChanged;
                 (ItemsSource as INotifyCollectionChanged).CollectionChanged += Graph_CollectionChanged;
             }
         }
@@ -107,6 +108,8 @@ namespace FetalDevelopment.Controls
             if (d is Graph)
             {
                 Graph graph = d as Graph;
+                if (e.OldValue is INotifyCollectionChanged)
+                    (e.OldValue as INotifyCollectionChanged).CollectionChanged -= graph.Graph_CollectionChanged;
                 if (!graph._isContentLoaded)
                     return;
                 graph.OnItemsSourceChanged();
@@ -335,7 +338,7 @@ namespace FetalDevelopment.Controls
 
                 Point p = new Point(x, y);
 
-                points[Math.Round(p.X, 4).ToString() + Math.Round(p.Y, 4).ToString()] = item;
+                points[Math.Round(p.X, 4).ToString() + ";" + Math.Round(p.Y, 4).ToString()] = item;
                 plotArea.Points.Add(p);
 
                 Focus();
@@ -355,7 +358,7 @@ namespace FetalDevelopment.Controls
             if (graphPoint == null)
                 return;
 
-            string key = Math.Round(graphPoint.Point.X, 4).ToString() + Math.Round(graphPoint.Point.Y, 4).ToString();
+            string key = Math.Round(graphPoint.Point.X, 4).ToString() + ";" + Math.Round(graphPoint.Point.Y, 4).ToString();
             if (!points.ContainsKey(key))
                 return;
 
