@@ -111,7 +111,8 @@ namespace FetalDevelopment.Controls
                 if (cd.WeightUnit == Weight.Pounds)
                 {
                     txtMotherWeight.Text = tdRec.Weight.ToUSWeight().ToRoundedString();
-                    txtBabyWeight.Text = tdRec.FetusWeight.ToUSWeight().ToRoundedString();
+                    //the baby's weight is saved from ounces: 16 to the pound
+                    txtBabyWeight.Text = (tdRec.FetusWeight.ToUSWeight(true) * 16).ToRoundedString();
                 }
                 else
                 {

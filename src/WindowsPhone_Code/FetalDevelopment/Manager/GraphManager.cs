@@ -25,7 +25,7 @@ namespace FetalDevelopment.Manager
                 {
                     Date = item.Date,
                     FetusHeight = ConfigManager.Find().HeightUnit== Height.Inch ? item.FetusHeight.ToUSLength() : item.FetusHeight,
-                    FetusWeight = ConfigManager.Find().WeightUnit == Weight.Pounds ? item.FetusWeight.ToUSWeight() : item.FetusWeight,
+                    FetusWeight = ConfigManager.Find().WeightUnit == Weight.Pounds ? item.FetusWeight.ToUSWeight(true) * 16 : item.FetusWeight,
                     Weight = ConfigManager.Find().WeightUnit == Weight.Grams ? item.Weight / 1000 : item.Weight.ToUSWeight()
                 });
                 var dif = item.Date - ConfigManager.Find().MenstruationDate;
@@ -53,7 +53,7 @@ namespace FetalDevelopment.Manager
                     }
                     if (ConfigManager.Find().WeightUnit == Weight.Pounds)
                     {
-                        mass = mass.ToUSWeight();
+                        mass = mass.ToUSWeight(true) * 16;
                     }
                     newList2.Add(new TrackData
                     {
