@@ -106,6 +106,7 @@ namespace FetalDevelopment.Controls
 
             linqMovies.ItemsSource = sortedGroup;
             linqMovies.Loaded += new RoutedEventHandler(linqMovies_Loaded);
+            linqMovies.SelectionChanged -= linqMovies_SelectionChanged;
             linqMovies.SelectionChanged += new SelectionChangedEventHandler(linqMovies_SelectionChanged);
         }
 
@@ -126,7 +127,7 @@ namespace FetalDevelopment.Controls
             if (item.MenstruationDate != DateTime.MinValue)
             {
                 TimeSpan ePeriod = DateTime.Now.Date - item.MenstruationDate.Date;
-                int elapsedWeek = Convert.ToInt32(ePeriod.TotalDays / 7) - 4;
+                int elapsedWeek = (int)(ePeriod.TotalDays / 7) - 3;
 
                 if (elapsedWeek >= 0 && elapsedWeek < WeeksInfoStore.Data.Count)
                 {
