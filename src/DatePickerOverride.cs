@@ -69,7 +69,7 @@ namespace FetalDevelopment
             {
                 if (this._dateTimePickerPage.Value != null)
                 {
-                    this._target.Text = _dateTimePickerPage.Value.Value.ToString("D");
+                    this._target.Text = _dateTimePickerPage.Value.Value.ToString(Constants.DATE_FORMAT);
                     if (_target == _mainPage.txtDate)  //Make Expected date Blank
                         _mainPage.txtExpectedDate.Text = "";
                     _mainPage.tboxWeeks.Text = ""; //Make textbox Blank.
@@ -115,7 +115,7 @@ namespace FetalDevelopment
         {
             ImageBrush objImageBrush = new ImageBrush();
             objImageBrush.ImageSource =
-            new BitmapImage(new Uri("Images/" + "PanoramaBackground.png", UriKind.Relative));
+            new BitmapImage(new Uri("Images/PanoramaBackground.png", UriKind.Relative));
             objImageBrush.Opacity = 0.3;
             objImageBrush.Stretch = Stretch.UniformToFill;
             return objImageBrush;

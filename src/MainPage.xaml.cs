@@ -33,17 +33,17 @@ namespace FetalDevelopment
 
             _menstruationDate = config.MenstruationDate;
             if (_menstruationDate != DateTime.MinValue)
-                this.txtDate.Text = _menstruationDate.ToString("D");
+                this.txtDate.Text = _menstruationDate.ToString(Constants.DATE_FORMAT);
             else
             {
-                this.txtDate.Text = DateTime.Now.ToString("D");
+                this.txtDate.Text = DateTime.Now.ToString(Constants.DATE_FORMAT);
                 _menstruationDate = DateTime.Now;
             }
 
             if (config.ExpectedDate != DateTime.MinValue)
-                this.txtExpectedDate.Text = config.ExpectedDate.ToString("D");
+                this.txtExpectedDate.Text = config.ExpectedDate.ToString(Constants.DATE_FORMAT);
             else
-                this.txtExpectedDate.Text = _menstruationDate.AddDays(40 * 7).ToString("D");
+                this.txtExpectedDate.Text = _menstruationDate.AddDays(Constants.PREGNANCY_DURATION_DAYS).ToString(Constants.DATE_FORMAT);
 
             this.OrientationChanged += new EventHandler<Microsoft.Phone.Controls.OrientationChangedEventArgs>(MainPage_OrientationChanged);  //Fix issue during Orientation Change.
 
@@ -80,9 +80,9 @@ namespace FetalDevelopment
             if (weeksOfGestation > 0)
             {
                 _menstruationDate = DateTime.Today.AddDays(-7 * weeksOfGestation);
-                txtDate.Text = _menstruationDate.ToString("D");
-                config.ExpectedDate = _menstruationDate.AddDays(40 * 7);
-                txtExpectedDate.Text = config.ExpectedDate.ToString("D");
+                txtDate.Text = _menstruationDate.ToString(Constants.DATE_FORMAT);
+                config.ExpectedDate = _menstruationDate.AddDays(Constants.PREGNANCY_DURATION_DAYS);
+                txtExpectedDate.Text = config.ExpectedDate.ToString(Constants.DATE_FORMAT);
             }
             else
             {
@@ -100,8 +100,8 @@ namespace FetalDevelopment
 
                     if (string.IsNullOrWhiteSpace(this.txtExpectedDate.Text))
                     {
-                        config.ExpectedDate = _menstruationDate.AddDays(40 * 7);
-                        txtExpectedDate.Text = config.ExpectedDate.ToString("D");
+                        config.ExpectedDate = _menstruationDate.AddDays(Constants.PREGNANCY_DURATION_DAYS);
+                        txtExpectedDate.Text = config.ExpectedDate.ToString(Constants.DATE_FORMAT);
                     }
                     else //Bug fix for (one month before caculation),fix. 20640228.
                         config.ExpectedDate = DateTime.Parse(this.txtExpectedDate.Text);
@@ -124,7 +124,7 @@ namespace FetalDevelopment
             this.gridResult.Visibility = Visibility.Visible;
 
             config.MenstruationDate = _menstruationDate;
-            StoreManager.Save("data.xml", config);
+            StoreManager.Save(Constants.STORE_FILE, config);
 
             trackControl.Bind();
 
@@ -179,8 +179,8 @@ namespace FetalDevelopment
                 tblkLenInch.Text = Length.ToUSLengthStr() + RUMP;
                 tblkLenInchSpecial.Text = Constants.Length[weekOfGestation + 1].ToUSLengthStr() + HEEL;
 
-                tblkLenCM.Text = Math.Round(Length, 2) + " cm " + " (crown to rump)";
-                tblkLenCMSpecial.Text += Math.Round(Constants.Length[weekOfGestation + 1], 2) + " cm " + " (crown to heel)";
+                tblkLenCM.Text = Math.Round(Length, 2) + " cm " + RUMP;
+                tblkLenCMSpecial.Text += Math.Round(Constants.Length[weekOfGestation + 1], 2) + " cm " + HEEL;
 
                 tblkLenCMSpecial.Height = tblkLenInchSpecial.Height = 40;
             }

@@ -95,7 +95,7 @@ namespace FetalDevelopment.Controls
             {
                 for (int i = 0; i < weeksInfoList.Count; i++)
                 {
-                    weeksInfoList[i].Date = item.MenstruationDate.AddDays((3 + i) * 7).ToString("D");
+                    weeksInfoList[i].Date = item.MenstruationDate.AddDays((3 + i) * 7).ToString(Constants.DATE_FORMAT);
                 }
             }
 

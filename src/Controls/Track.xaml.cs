@@ -60,7 +60,7 @@ namespace FetalDevelopment.Controls
             else
                 calendar.Date = DateTime.Now;
 
-            tblkSelectedDate.Text = calendar.Date.ToString("D");
+            tblkSelectedDate.Text = calendar.Date.ToString(Constants.DATE_FORMAT);
         }
 
         /// <summary>
@@ -84,7 +84,7 @@ namespace FetalDevelopment.Controls
 
             tblkBHeight.Text = string.Format("Baby's Height (in {0})", cData.HeightUnit.ToString().ToLower());
 
-            tblkSelectedDate.Text = calendar.SelectedDate.ToString("D");
+            tblkSelectedDate.Text = calendar.SelectedDate.ToString(Constants.DATE_FORMAT);
 
             var cd = Manager.ConfigManager.Find();
             var wksDiff = (calendar.SelectedDate.Date - cd.MenstruationDate.Date).TotalDays / 7.0;

@@ -5,7 +5,7 @@ namespace FetalDevelopment.Manager
 {
     public class ConfigManager
     {
-        private static string _filename = "data.xml";
+        private static string _filename = Constants.STORE_FILE;
         private static ConfigData _data;
 
         public static ConfigData Find()

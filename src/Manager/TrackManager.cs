@@ -12,7 +12,7 @@ namespace FetalDevelopment.Manager
         {
             if (_trackData == null)
             {
-                var items = StoreManager.Find<List<TrackData>>("trackData.xml");
+                var items = StoreManager.Find<List<TrackData>>(Constants.TRACK_STORE_FILE);
                 _trackData = items == null ? new List<TrackData>() : items;
             }
 
@@ -31,7 +31,7 @@ namespace FetalDevelopment.Manager
                 }
 
                 items.Add(trackData);
-                StoreManager.Save<List<TrackData>>("trackData.xml", items);
+                StoreManager.Save<List<TrackData>>(Constants.TRACK_STORE_FILE, items);
             }
             catch
             {

@@ -72,7 +72,7 @@ namespace FetalDevelopment.Pages
             else
             { date.Visibility = Visibility.Collapsed; }
 
-            string[] paras = item.Description.Split(new string[] { "~|~" }, StringSplitOptions.RemoveEmptyEntries);
+            string[] paras = item.Description.Split(new string[] { Constants.PARA_SPLIT }, StringSplitOptions.RemoveEmptyEntries);
 
             if (paras.Length > 0)
             {

@@ -20,8 +20,8 @@ namespace FetalDevelopment.Tests
             // As MainPage.btnCalculate_Click saves them, and its constructor reads them.
             var config = ConfigManager.Find();
             config.MenstruationDate = new DateTime(2026, 6, 1);
-            config.ExpectedDate = config.MenstruationDate.AddDays(40 * 7);
-            StoreManager.Save("data.xml", config);
+            config.ExpectedDate = config.MenstruationDate.AddDays(Constants.PREGNANCY_DURATION_DAYS);
+            StoreManager.Save(Constants.STORE_FILE, config);
 
             IsolatedStore.ForgetCaches();
 
