@@ -98,7 +98,7 @@ namespace FetalDevelopment
         /// </summary>
         /// <param name="value">value to be converetd to grams from ounces.</param>
         /// <returns>value in grams.</returns>
-        public static double ToStdWeightOunc(this double value)
+        public static double ToStdWeightOunce(this double value)
         {
             return value / GRAM_TO_OUNCE;
         }
@@ -125,8 +125,8 @@ namespace FetalDevelopment
 
         public static string ToRoundedString(this double value)
         {
-            double roundedOunceValue = Math.Round(value, 2);
-            return roundedOunceValue.ToString();
+            double roundedValue = Math.Round(value, 2);
+            return roundedValue.ToString();
         }
 
         public static string ToPascalCase(this string value)

@@ -148,13 +148,13 @@ namespace FetalDevelopment
         }
         #endregion
 
-        private void DaysOld(DateTime date, DateTime comapreDate)
+        private void DaysOld(DateTime date, DateTime compareDate)
         {
             tblkLenCMSpecial.Text = tblkLenInchSpecial.Text = "";
             tblkLenCMSpecial.Height = tblkLenInchSpecial.Height = 0;
 
             //Fix FeedBack:20640228
-            int weekOfGestation = Convert.ToInt32((comapreDate.Date - date.Date).TotalDays / 7) - FIRST_STEP;
+            int weekOfGestation = Convert.ToInt32((compareDate.Date - date.Date).TotalDays / 7) - FIRST_STEP;
 
             if (weekOfGestation > 12) weekOfGestation++; //Special case : Week 13 is assigned to week 12 and read from that array because. 
 

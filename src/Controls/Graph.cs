@@ -23,7 +23,7 @@ namespace FetalDevelopment.Controls
         public static readonly DependencyProperty ItemsSourceProperty = DependencyProperty.Register("ItemsSource", typeof(IList), typeof(Graph), new PropertyMetadata(null, ItemsSource_PropertyChanged));
 
         public static readonly DependencyProperty HorizontalAxisProperty = DependencyProperty.Register("HorizontalAxis", typeof(GraphAxis), typeof(Graph), new PropertyMetadata(null));
-        public static readonly DependencyProperty HorizontalAxisPathPath = DependencyProperty.Register("HorizontalAxisPath", typeof(string), typeof(Graph), new PropertyMetadata(null));
+        public static readonly DependencyProperty HorizontalAxisPathProperty = DependencyProperty.Register("HorizontalAxisPath", typeof(string), typeof(Graph), new PropertyMetadata(null));
         public static readonly DependencyProperty HorizontalAxisTemplateProperty = DependencyProperty.Register("HorizontalAxisTemplate", typeof(DataTemplate), typeof(Graph), new PropertyMetadata(null));
 
         public static readonly DependencyProperty VerticalAxisProperty = DependencyProperty.Register("VerticalAxis", typeof(GraphAxis), typeof(Graph), new PropertyMetadata(null));
@@ -145,8 +145,8 @@ namespace FetalDevelopment.Controls
 
         public string HorizontalAxisPath
         {
-            get { return (string)GetValue(HorizontalAxisPathPath); }
-            set { SetValue(HorizontalAxisPathPath, value); }
+            get { return (string)GetValue(HorizontalAxisPathProperty); }
+            set { SetValue(HorizontalAxisPathProperty, value); }
         }
 
         public DataTemplate HorizontalAxisTemplate
@@ -274,7 +274,7 @@ namespace FetalDevelopment.Controls
         {
             HorizontalPanel.ColumnDefinitions.Clear();
 
-            double currentDateProccessed = 1;
+            double currentDateProcessed = 1;
             double unitValue = HorizontalAxis.GetUnitValue();
 
             int index = 0;
@@ -303,16 +303,16 @@ namespace FetalDevelopment.Controls
                 Grid.SetColumn(mark, index);
                 Grid.SetColumn(valueHolder, index);
                 HorizontalPanel.Children.Add(valueHolder);
-                if (currentDateProccessed > unitValue)
+                if (currentDateProcessed > unitValue)
                 {
                     HorizontalPanel.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(unitValue, GridUnitType.Star) });
                 }
                 else
                 {
-                    HorizontalPanel.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(currentDateProccessed, GridUnitType.Star) });
+                    HorizontalPanel.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(currentDateProcessed, GridUnitType.Star) });
                 }
 
-                currentDateProccessed -= unitValue;
+                currentDateProcessed -= unitValue;
                 index++;
             }
         }

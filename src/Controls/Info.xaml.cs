@@ -22,7 +22,7 @@ namespace FetalDevelopment.Controls
         {
             currentSelector = sender as LongListSelector;
             var swivel = new QuadraticEase { EasingMode = EasingMode.EaseOut };
-            var _swivelHide = new Storyboard();
+            var swivelShow = new Storyboard();
             foreach (var item in e.ItemsControl.Items)
             {
                 var vpContainer = e.ItemsControl.ItemContainerGenerator.ContainerFromItem(item) as UIElement;
@@ -35,11 +35,11 @@ namespace FetalDevelopment.Controls
                         da.KeyFrames.Add(new EasingDoubleKeyFrame { KeyTime = TimeSpan.FromMilliseconds(0), Value = -60, EasingFunction = swivel });
                         da.KeyFrames.Add(new EasingDoubleKeyFrame { KeyTime = TimeSpan.FromMilliseconds(85), Value = 0, EasingFunction = swivel });
                         Storyboard.SetTargetProperty(da, new PropertyPath(PlaneProjection.RotationXProperty));
-                        Storyboard.SetTarget(da, border.Projection); _swivelHide.Children.Add(da);
+                        Storyboard.SetTarget(da, border.Projection); swivelShow.Children.Add(da);
                     }
                 }
             }
-            _swivelHide.Begin();
+            swivelShow.Begin();
         }
 
         private LongListSelector currentSelector;
@@ -56,7 +56,7 @@ namespace FetalDevelopment.Controls
             Dispatcher.BeginInvoke(new Action(() =>
             {
                 var swivel = new QuadraticEase { EasingMode = EasingMode.EaseOut };
-                var _swivelHide = new Storyboard();
+                var swivelHide = new Storyboard();
                 foreach (var item in e.ItemsControl.Items)
                 {
                     var vpContainer = e.ItemsControl.ItemContainerGenerator.ContainerFromItem(item) as UIElement;
@@ -69,16 +69,16 @@ namespace FetalDevelopment.Controls
                             da.KeyFrames.Add(new EasingDoubleKeyFrame { KeyTime = TimeSpan.FromMilliseconds(0), Value = 0, EasingFunction = swivel });
                             da.KeyFrames.Add(new EasingDoubleKeyFrame { KeyTime = TimeSpan.FromMilliseconds(125), Value = 90, EasingFunction = swivel });
                             Storyboard.SetTargetProperty(da, new PropertyPath(PlaneProjection.RotationXProperty));
-                            Storyboard.SetTarget(da, border.Projection); _swivelHide.Children.Add(da);
+                            Storyboard.SetTarget(da, border.Projection); swivelHide.Children.Add(da);
                         }
                     }
                 }
-                _swivelHide.Completed += _swivelHide_Completed;
-                _swivelHide.Begin();
+                swivelHide.Completed += swivelHide_Completed;
+                swivelHide.Begin();
             }));
         }
 
-        void _swivelHide_Completed(object sender, EventArgs e)
+        void swivelHide_Completed(object sender, EventArgs e)
         {
             if (currentSelector != null)
             {
@@ -104,22 +104,22 @@ namespace FetalDevelopment.Controls
                               orderby gr.Key
                               select new WeeksGrouping<string, WeeksInfo>(gr);
 
-            linqMovies.ItemsSource = sortedGroup;
-            linqMovies.Loaded += new RoutedEventHandler(linqMovies_Loaded);
-            linqMovies.SelectionChanged -= linqMovies_SelectionChanged;
-            linqMovies.SelectionChanged += new SelectionChangedEventHandler(linqMovies_SelectionChanged);
+            lstWeeks.ItemsSource = sortedGroup;
+            lstWeeks.Loaded += new RoutedEventHandler(lstWeeks_Loaded);
+            lstWeeks.SelectionChanged -= lstWeeks_SelectionChanged;
+            lstWeeks.SelectionChanged += new SelectionChangedEventHandler(lstWeeks_SelectionChanged);
         }
 
-        private void linqMovies_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        private void lstWeeks_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            WeeksInfo selectedWeek = linqMovies.SelectedItem as WeeksInfo;
+            WeeksInfo selectedWeek = lstWeeks.SelectedItem as WeeksInfo;
             if (selectedWeek != null)
             {
                 MainPage.NavigationService.Navigate(new System.Uri("/Pages/InfoDetails.xaml?ID=" + selectedWeek.Week, System.UriKind.Relative));
             }
         }
 
-        private void linqMovies_Loaded(object sender, RoutedEventArgs e)
+        private void lstWeeks_Loaded(object sender, RoutedEventArgs e)
         {
             // Scroll to the LMP date.
             ConfigData item = ConfigManager.Find();
@@ -132,7 +132,7 @@ namespace FetalDevelopment.Controls
                 if (elapsedWeek >= 0 && elapsedWeek < WeeksInfoStore.Data.Count)
                 {
                     WeeksInfo selectedWeek = WeeksInfoStore.Data[elapsedWeek];
-                    linqMovies.ScrollTo(selectedWeek);
+                    lstWeeks.ScrollTo(selectedWeek);
                 }
             }
         }

@@ -184,7 +184,7 @@ namespace FetalDevelopment.Controls
 
                 if (cd.WeightUnit == Weight.Pounds)
                 {
-                    data.FetusWeight = data.FetusWeight.ToStdWeightOunc();
+                    data.FetusWeight = data.FetusWeight.ToStdWeightOunce();
                     data.Weight = data.Weight.ToStdWeightPound();
                 }
                 else

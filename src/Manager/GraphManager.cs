@@ -17,11 +17,11 @@ namespace FetalDevelopment.Manager
             {
                 return false;
             }
-            List<TrackData> newList = new List<TrackData>();
-            List<TrackData> newList2 = new List<TrackData>();
+            List<TrackData> trackData = new List<TrackData>();
+            List<TrackData> expectedData = new List<TrackData>();
             foreach (var item in list)
             {
-                newList.Add(new TrackData
+                trackData.Add(new TrackData
                 {
                     Date = item.Date,
                     FetusHeight = ConfigManager.Find().HeightUnit== Height.Inch ? item.FetusHeight.ToUSLength() : item.FetusHeight,
@@ -55,7 +55,7 @@ namespace FetalDevelopment.Manager
                     {
                         mass = mass.ToUSWeight(true) * 16;
                     }
-                    newList2.Add(new TrackData
+                    expectedData.Add(new TrackData
                     {
                         Date = item.Date,
                         FetusHeight = length,
@@ -65,36 +65,36 @@ namespace FetalDevelopment.Manager
             }
             mainPage.graphs.graphMotherWeight.VerticalAxis = new NumericAxis
             {
-                DisplayInterval = DisplayIntervalY_MW(newList)
+                DisplayInterval = DisplayIntervalY_MW(trackData)
             };
             mainPage.graphs.graphMotherWeight.HorizontalAxis = new DateTimeAxis
             {
                 FormatString = "d-MMM",
-                DisplayInterval = DisplayIntervalX(newList),
+                DisplayInterval = DisplayIntervalX(trackData),
             };
             mainPage.graphs.graphMotherWeight.ItemsSource =
-                newList
+                trackData
                 .OrderBy(d => d.Date)
                 .ToList();
             {
-                var test = newList
+                var babyHeights = trackData
                 .Where(w => w.FetusHeight > 0)
                 .OrderBy(d => d.Date)
                 .ToList();
 
-                if (test.Count > 1)
+                if (babyHeights.Count > 1)
                 {
                     mainPage.graphs.graphBabyHeight.HorizontalAxis = new DateTimeAxis
                     {
                         FormatString = "d-MMM",
-                        DisplayInterval = DisplayIntervalX(test),
+                        DisplayInterval = DisplayIntervalX(babyHeights),
                     };
                     mainPage.graphs.graphBabyHeight.VerticalAxis = new NumericAxis
                     {
-                        DisplayInterval = DisplayIntervalY_BH(test, newList2)
+                        DisplayInterval = DisplayIntervalY_BH(babyHeights, expectedData)
                     };
-                    mainPage.graphs.graphBabyHeight.ItemsSource2 = newList2.OrderBy(d => d.Date).ToList();
-                    mainPage.graphs.graphBabyHeight.ItemsSource = test;
+                    mainPage.graphs.graphBabyHeight.ItemsSource2 = expectedData.OrderBy(d => d.Date).ToList();
+                    mainPage.graphs.graphBabyHeight.ItemsSource = babyHeights;
                     mainPage.graphs.graphBabyHeight.Visibility = Visibility.Visible;
                     mainPage.graphs.tblkBabyHeight.Visibility = Visibility.Collapsed;
                 }
@@ -107,24 +107,24 @@ namespace FetalDevelopment.Manager
 
             
             {
-                var test = newList
+                var babyWeights = trackData
                 .Where(w => w.FetusWeight > 0)
                 .OrderBy(d => d.Date)
                 .ToList();
 
-                if (test.Count > 1)
+                if (babyWeights.Count > 1)
                 {
                     mainPage.graphs.graphBabyWeigth.HorizontalAxis = new DateTimeAxis
                     {
                         FormatString = "d-MMM",
-                        DisplayInterval = DisplayIntervalX(test),
+                        DisplayInterval = DisplayIntervalX(babyWeights),
                     };
                     mainPage.graphs.graphBabyWeigth.VerticalAxis = new NumericAxis
                     {
-                        DisplayInterval = DisplayIntervalY_BW(test, newList2)
+                        DisplayInterval = DisplayIntervalY_BW(babyWeights, expectedData)
                     };
-                    mainPage.graphs.graphBabyWeigth.ItemsSource2 = newList2.OrderBy(d => d.Date).ToList();
-                    mainPage.graphs.graphBabyWeigth.ItemsSource = test;
+                    mainPage.graphs.graphBabyWeigth.ItemsSource2 = expectedData.OrderBy(d => d.Date).ToList();
+                    mainPage.graphs.graphBabyWeigth.ItemsSource = babyWeights;
                     mainPage.graphs.graphBabyWeigth.Visibility = Visibility.Visible;
                     mainPage.graphs.tblkBabyWeight.Visibility = Visibility.Collapsed;
                 }

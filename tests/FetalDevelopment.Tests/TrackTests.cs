@@ -54,7 +54,7 @@ namespace FetalDevelopment.Tests
         {
             // Track.Button_Save_Click stores grams and cm; ShowTrackDataAdd shows them back in the chosen units.
             Assert.Equal(140, 140.0.ToStdWeightPound().ToUSWeight(), 9);
-            Assert.Equal(10.5, 10.5.ToStdWeightOunc().ToUSWeight(), 9);
+            Assert.Equal(10.5, 10.5.ToStdWeightOunce().ToUSWeight(), 9);
             Assert.Equal(12.25, 12.25.ToStdLength().ToUSLength(), 9);
         }
     }
