@@ -30,7 +30,7 @@ namespace FetalDevelopment
             double ounceValue = value * GRAM_TO_OUNCE;
 
             // As 1 ounce = 0.0625 pounds.
-            double poundValue = (ounceValue) * OUNCE_TO_POUND;
+            double poundValue = ounceValue * OUNCE_TO_POUND;
 
             if (poundValue > 1)
             {
@@ -70,7 +70,7 @@ namespace FetalDevelopment
             double ounceValue = value * GRAM_TO_OUNCE;
 
             // As 1 ounce = 0.0625 pounds.
-            double poundValue = (ounceValue) * OUNCE_TO_POUND;
+            double poundValue = ounceValue * OUNCE_TO_POUND;
 
             if (poundValue > 1 || alwaysPound)
             {

@@ -223,7 +223,7 @@ namespace FetalDevelopment
                     if (GraphManager.BindGraph(this) == false)
                     {
                         MessageBox.Show("Please add data to Tracking (atleast two entries). Thanks.", "Information !!!", MessageBoxButton.OK);
-                        pvtControl.SelectedIndex = 1; ;
+                        pvtControl.SelectedIndex = 1;
                         GraphDataBinded = false;
                         return;
                     }

@@ -331,8 +331,7 @@ namespace FetalDevelopment.Controls
 
         private int _getOffsetDays(DayOfWeek dayOfWeek)
         {
-            var targetDay = dayOfWeek;
-            switch (targetDay)
+            switch (dayOfWeek)
             {
                 case DayOfWeek.Monday:
                     return 0;

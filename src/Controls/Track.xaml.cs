@@ -86,8 +86,7 @@ namespace FetalDevelopment.Controls
 
             tblkSelectedDate.Text = calendar.SelectedDate.ToString(Constants.DATE_FORMAT);
 
-            var cd = Manager.ConfigManager.Find();
-            var wksDiff = (calendar.SelectedDate.Date - cd.MenstruationDate.Date).TotalDays / 7.0;
+            var wksDiff = (calendar.SelectedDate.Date - cData.MenstruationDate.Date).TotalDays / 7.0;
 
             if (wksDiff < 8 || wksDiff > 42)
             {
@@ -103,12 +102,12 @@ namespace FetalDevelopment.Controls
             var tdRec = Manager.TrackManager.Find().Where(d => d.Date.Date == calendar.SelectedDate.Date).SingleOrDefault();
             if (tdRec != null)
             {
-                if (cd.HeightUnit == Model.Height.Inch)
+                if (cData.HeightUnit == Model.Height.Inch)
                     txtBabyHeight.Text = tdRec.FetusHeight.ToUSLength().ToRoundedString();
                 else
                     txtBabyHeight.Text = tdRec.FetusHeight.ToRoundedString();
 
-                if (cd.WeightUnit == Weight.Pounds)
+                if (cData.WeightUnit == Weight.Pounds)
                 {
                     txtMotherWeight.Text = tdRec.Weight.ToUSWeight().ToRoundedString();
                     //the baby's weight is saved from ounces: 16 to the pound

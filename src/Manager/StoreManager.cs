@@ -24,8 +24,7 @@ namespace FetalDevelopment.Manager
                     using (IsolatedStorageFileStream oFileStream = storageFile.OpenFile(storeLocation, FileMode.Open))
                     {
                         XmlSerializer oXmlSerializer = new XmlSerializer(typeof(T));
-                        object output = oXmlSerializer.Deserialize(oFileStream);
-                        result = (T)output;
+                        result = (T)oXmlSerializer.Deserialize(oFileStream);
                     }
                 }
             }
